@@ -721,7 +721,7 @@ namespace DALREZA
             if (selectMatrix(ref matrix, ref inB, keyPosition))
             {
                 for (int i = 0; i < matrix.Length; i++)
-                    XOR(matrix[i], (byte)keyPosition);
+                    matrix[i] = XOR(matrix[i], (byte)keyPosition);
                 returnMatrix(ref matrix, ref inB, keyPosition);
             }
 
@@ -735,7 +735,7 @@ namespace DALREZA
             if (selectMatrix(ref matrix, ref inB, keyPosition))
             {
                 for (int i = 0; i < matrix.Length; i++)
-                    XOR(matrix[i], (byte)keyPosition);
+                    matrix[i] = XOR(matrix[i], (byte)keyPosition);
 
                 returnMatrix(ref matrix, ref inB, keyPosition);
             }
@@ -753,7 +753,7 @@ namespace DALREZA
             int numBlocks = iBlock;
             int mod = inB.Length % (int)numBlocks;
 
-            if (mod < 20) return; // avoid too short arrays 
+            if (inB.Length < 20) return; // avoid too short arrays 
 
             inBlocks = new byte[numBlocks][];
 
@@ -1585,7 +1585,7 @@ namespace DALREZA
             if (i < Key.Length - 2)
                 if (Key[i + 1] != 0)
                 {
-                    if ((Key[i] % Key[i + 1]) > Key[i])
+                    if ((Key[i] % Key[i + 1]) < Key[i])
                     {
                         inB[i] = ROR(inB[i], Key[i]);
                     }
@@ -1618,7 +1618,7 @@ namespace DALREZA
             if (i < Key.Length - 2)
                 if (Key[i + 1] != 0)
                 {
-                    if ((Key[i] % Key[i + 1]) > Key[i])
+                    if ((Key[i] % Key[i + 1]) < Key[i])
                     {
                         inB[i] = ROL(inB[i], Key[i]);
                     }
@@ -1716,7 +1716,7 @@ namespace DALREZA
 
             if (i < inB.Length - 2)
                 if ((Key[i + 1] != 0) &&
-                    ((Key[i] % Key[i + 1]) > Key[i]))
+                    ((Key[i] % Key[i + 1]) < Key[i]))
                     rotateArrayRightAsBits(ref inB);
 
         }
@@ -1725,7 +1725,7 @@ namespace DALREZA
         {
             if (i < inB.Length - 2)
                 if ((Key[i + 1] != 0) &&
-                    ((Key[i] % Key[i + 1]) > Key[i]))
+                    ((Key[i] % Key[i + 1]) < Key[i]))
                     rotateArrayLeftAsBits(ref inB);
 
         }
@@ -2016,7 +2016,7 @@ namespace DALREZA
 
         void Encrypt52(ref byte[] inB, int i)
         {
-            if (i < inB.Length - 2)
+            if (i >= inB.Length - 2)
                 return;
             byte[]
                 matrix = new byte[1];
@@ -2030,7 +2030,7 @@ namespace DALREZA
             int i)
         {
 
-            if (i < inB.Length - 2)
+            if (i >= inB.Length - 2)
                 return;
             byte[]
             matrix = new byte[1];
@@ -2277,14 +2277,14 @@ namespace DALREZA
         public void EncryptStart()
         {
             if (!this.createLongKey(ref Key, this.inBuff.Length))
-                return;
+                throw new InvalidOperationException("Error creating long key");
             dispatcherEncrypt(ref this.inBuff);
         }
 
         public void DecryptStart()
         {
             if (!this.createLongKey(ref this.Key, this.inBuff.Length))
-                return;
+                throw new InvalidOperationException("Error creating long key");
             dispatcherDecrypt(ref this.inBuff);
         }
 
