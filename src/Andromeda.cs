@@ -60,7 +60,7 @@ namespace DALREZA
             if ((keyPosition + 3) > this.Key.Length)
                 return false;
 
-            int start = (int)this.Key[keyPosition] + (int)this.Key[keyPosition + 1] + (int)this.Key[keyPosition + 2];
+            int start = this.Key[keyPosition] + this.Key[keyPosition + 1] + this.Key[keyPosition + 2];
             inB2 = new int[this.Key.Length];
 
             int p = 0;
@@ -250,7 +250,7 @@ namespace DALREZA
 
             while (offset > 32)
             {
-                offset /= (int)4;
+                offset /= 4;
             }
             if (offset < 4)
                 return false;
@@ -266,7 +266,7 @@ namespace DALREZA
 
             while (x > 96)
             {
-                x /= (int)4;
+                x /= 4;
             }
 
             if (x >= inBLength)
@@ -313,12 +313,12 @@ namespace DALREZA
             passThroughY = i = 0;
             while (x > 96)
             {
-                x /= (int)4;
+                x /= 4;
             }
 
             while (offset > 32)
             {
-                offset /= (int)4;
+                offset /= 4;
             }
             int y = 0;
 
@@ -398,8 +398,8 @@ namespace DALREZA
 
             for (int i = 0; i < inB.Length; i++)
             {
-                if ((inB[i] & 0x80) == (byte)0X80)
-                    Bottom[i] = (byte)0x01;
+                if ((inB[i] & 0x80) == 0X80)
+                    Bottom[i] = 0x01;
                 Top[i] = (byte)(inB[i] << 1);
             }
             for (int i = 1; i < inB.Length; i++)
@@ -417,8 +417,8 @@ namespace DALREZA
 
             for (int i = 0; i < inB.Length; i++)
             {
-                if ((inB[i] & 0x01) == (byte)0X01)
-                    Bottom[i] = (byte)0X80;
+                if ((inB[i] & 0x01) == 0X01)
+                    Bottom[i] = 0X80;
                 Top[i] = (byte)(inB[i] >> 1);
             }
             for (int i = 0; i < inB.Length - 1; i++)
@@ -751,7 +751,7 @@ namespace DALREZA
             byte[][] inBlocks;
             byte[] remainder = null;
             int numBlocks = iBlock;
-            int mod = inB.Length % (int)numBlocks;
+            int mod = inB.Length % numBlocks;
 
             if (inB.Length < 20) return; // avoid too short arrays 
 
@@ -760,7 +760,7 @@ namespace DALREZA
             int i;
             for (i = 0; i < numBlocks; i++)
             {
-                inBlocks[i] = new byte[inB.Length / (int)numBlocks];
+                inBlocks[i] = new byte[inB.Length / numBlocks];
             }
             int n = 0;
 
@@ -781,13 +781,13 @@ namespace DALREZA
 
                 for (int z = 1; z < inBlocks.Length; z++)
                 {
-                    for (int y = 0; y < (inB.Length / (int)numBlocks); y++)
+                    for (int y = 0; y < (inB.Length / numBlocks); y++)
                     {
                         inBlocks[z][y] = inB[n++];
                     }
                 }
 
-                for (int x = 0; x < (inB.Length / (int)numBlocks); x++)
+                for (int x = 0; x < (inB.Length / numBlocks); x++)
                 {
                     inBlocks[0][x] = inB[n++];
                 }
@@ -816,7 +816,7 @@ namespace DALREZA
             {
                 for (int z = 0; z < inBlocks.Length; z++)
                 {
-                    for (int x = 0; x < (inB.Length / (int)numBlocks); x++)
+                    for (int x = 0; x < (inB.Length / numBlocks); x++)
                     {
                         inBlocks[z][x] = inB[n++];
                     }
@@ -844,7 +844,7 @@ namespace DALREZA
                         outBytes[n++] = inBlocks[z][x];
                     }
                 }
-                for (int x = 0; x < (inB.Length / (int)numBlocks); x++)
+                for (int x = 0; x < (inB.Length / numBlocks); x++)
                 {
                     outBytes[n++] = inBlocks[0][x];
                 }
@@ -858,7 +858,7 @@ namespace DALREZA
         void Encrypt25(ref byte[] inB, int k)
         {
 
-            rotateArrayLeftAsBitsCount(ref inB, ((int)Key[k] % 8));
+            rotateArrayLeftAsBitsCount(ref inB, Key[k] % 8);
             return;
         }
 
@@ -866,7 +866,7 @@ namespace DALREZA
             inB, int k)
         {
 
-            rotateArrayRightAsBitsCount(ref inB, ((int)Key[k] % 8));
+            rotateArrayRightAsBitsCount(ref inB, Key[k] % 8);
         }
 
         void Decrypt24(ref byte[]
@@ -874,7 +874,7 @@ namespace DALREZA
         {
             int getVal = 0;
 
-            if (Key[(int)k] > inB.Length)
+            if (Key[k] > inB.Length)
                 getVal = inB.Length;
             else
                 getVal = Key[k];
@@ -899,7 +899,7 @@ namespace DALREZA
         {
             int getVal = 0;
             int i = 0;
-            if (Key[(int)k] > inB.Length)
+            if (Key[k] > inB.Length)
                 getVal = inB.Length;
             else
                 getVal = Key[k];
@@ -956,7 +956,7 @@ namespace DALREZA
                 returnBits(ref bArray, ref inB, (byte)k);
                 return;
             }
-            decrypt[(int)inD](ref bArray, k);
+            decrypt[inD](ref bArray, k);
             returnBits(ref bArray, ref inB, (byte)k);
 
         }
@@ -976,7 +976,7 @@ namespace DALREZA
                 returnBits(ref bArray, ref inB, (byte)k);
                 return;
             }
-            encrypt[(int)inD](ref bArray, k);
+            encrypt[inD](ref bArray, k);
             Encrypt1(ref bArray, k);
             returnBits(ref bArray, ref inB, (byte)k);
 
@@ -988,7 +988,7 @@ namespace DALREZA
             byte[] mat;
             int getVal = 0;
 
-            if (Key[(int)k] > inB.Length)
+            if (Key[k] > inB.Length)
                 getVal = inB.Length;
             else
                 getVal = Key[k]; for (int i = 0;
@@ -1014,7 +1014,7 @@ namespace DALREZA
             byte[] mat;
             int getVal = 0;
 
-            if (Key[(int)k] > inB.Length)
+            if (Key[k] > inB.Length)
                 getVal = inB.Length;
             else
                 getVal = Key[k]; for (int i = getVal - 1;
@@ -1843,17 +1843,17 @@ namespace DALREZA
 
         void Encrypt9(ref byte[] inB, int i)
         {
-            inB[i] = (byte)((byte)inB[i] ^ Key[i]);
+            inB[i] = (byte)(inB[i] ^ Key[i]);
             rotateArrayRight(ref inB);
-            inB[i] = (byte)((byte)inB[i] ^ Key[i]);
+            inB[i] = (byte)(inB[i] ^ Key[i]);
 
         }
 
         void Decrypt9(ref byte[] inB, int i)
         {
-            inB[i] = (byte)((byte)inB[i] ^ Key[i]);
+            inB[i] = (byte)(inB[i] ^ Key[i]);
             rotateArrayLeft(ref inB);
-            inB[i] = (byte)((byte)inB[i] ^ Key[i]);
+            inB[i] = (byte)(inB[i] ^ Key[i]);
 
 
         }
@@ -2022,7 +2022,7 @@ namespace DALREZA
                 matrix = new byte[1];
             if (!selectMatrix(ref matrix, ref inB, i))
                 return;
-            encrypt[(int)Key[i]](ref matrix, i);
+            encrypt[Key[i]](ref matrix, i);
             returnMatrix(ref matrix, ref inB, i);
         }
 
@@ -2036,7 +2036,7 @@ namespace DALREZA
             matrix = new byte[1];
             if (!selectMatrix(ref matrix, ref inB, i))
                 return;
-            decrypt[(int)Key[i]](ref matrix, i);
+            decrypt[Key[i]](ref matrix, i);
             returnMatrix(ref matrix, ref inB, i);
         }
 
@@ -2054,7 +2054,7 @@ namespace DALREZA
                     Key[j] < 38)
                     continue;
 
-                encrypt[(int)Key[j]](ref matrix, j);
+                encrypt[Key[j]](ref matrix, j);
             }
             returnMatrix(ref matrix, ref inB, i);
         }
@@ -2075,7 +2075,7 @@ namespace DALREZA
                 if (34 <= Key[j] &&
                     Key[j] < 38)
                     continue;
-                decrypt[(int)Key[j]](ref matrix, j);
+                decrypt[Key[j]](ref matrix, j);
             }
 
             returnMatrix(ref matrix, ref inB, i);
@@ -2226,7 +2226,7 @@ namespace DALREZA
             if ((outB.Length % 8) != 0)
                 return;
 
-            this.returnBytesRange(ref inB, (int)Key[k], ref outB);
+            this.returnBytesRange(ref inB, Key[k], ref outB);
         }
         public void Encrypt54(ref byte[] inB,
             int k)

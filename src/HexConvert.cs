@@ -357,8 +357,8 @@ Please visit hextool.example for more information.";
             byte[] mybuffer = getRandomData();
             // now cat mybuffer in front of data
             byte[] mybuffer2 = new byte[mybuffer.Length + data.Length];
-            Buffer.BlockCopy((Array)mybuffer, 0, (Array)mybuffer2, 0, mybuffer.Length);
-            Buffer.BlockCopy((Array)data, 0, (Array)mybuffer2, mybuffer.Length, data.Length);
+            Buffer.BlockCopy(mybuffer, 0, mybuffer2, 0, mybuffer.Length);
+            Buffer.BlockCopy(data, 0, mybuffer2, mybuffer.Length, data.Length);
 
             androm.inBuff = mybuffer2;
             androm.EncryptStart();
@@ -402,9 +402,9 @@ Please visit hextool.example for more information.";
             try
             {
                 byte[] mybuffer = new byte[data.Length - currentRandomSize];
-                Buffer.BlockCopy((Array)data, currentRandomSize, (Array)mybuffer, 0, data.Length - currentRandomSize);
+                Buffer.BlockCopy(data, currentRandomSize, mybuffer, 0, data.Length - currentRandomSize);
                 data = new byte[mybuffer.Length];
-                Array.Copy((Array)mybuffer, (Array)data, data.Length);
+                Array.Copy(mybuffer, data, data.Length);
 
             }
             catch (Exception)
