@@ -743,14 +743,13 @@ namespace DALREZA
 
 
         void madHatterTeaPartySwapMethod(ref byte[]
-            inB, int direction, int iBlock)
+            inB, int direction, int numBlocks)
         {
-            if (iBlock == 0)
+            if (numBlocks == 0)
                 return;
 
             byte[][] inBlocks;
             byte[] remainder = null;
-            int numBlocks = iBlock;
             int mod = inB.Length % numBlocks;
 
             if (inB.Length < 20) return; // avoid too short arrays 
@@ -1209,23 +1208,21 @@ namespace DALREZA
         void reverseBits(ref byte[] inB, int Count, int Start)
         {
             // Try to make sure it does something
-            int ssss = Start;
-            int ccc = Count;
-            getValues(ref ssss, ref ccc, ref inB);
+            getValues(ref Start, ref Count, ref inB);
 
-            if (ccc <= 1)
+            if (Count <= 1)
             {
                 return;
             }
 
-            if ((ssss + ccc) > inB.Length - 1)
+            if ((Start + Count) > inB.Length - 1)
                 return;
 
-            byte[] mat = new byte[ccc];
+            byte[] mat = new byte[Count];
 
-            System.Buffer.BlockCopy(inB, ssss, mat, 0, ccc);
+            System.Buffer.BlockCopy(inB, Start, mat, 0, Count);
             rotateArrayLeftAsBits(ref mat);
-            System.Buffer.BlockCopy(mat, 0, inB, ssss, ccc);
+            System.Buffer.BlockCopy(mat, 0, inB, Start, Count);
 
         }
 
@@ -1311,23 +1308,21 @@ namespace DALREZA
         void reverseBitsDecrypt(ref byte[] inB, int Count, int Start)
         {
             // Try to make sure it does something
-            int ssss = Start;
-            int ccc = Count;
-            getValues(ref ssss, ref ccc, ref inB);
+            getValues(ref Start, ref Count, ref inB);
 
-            if (ccc <= 1)
+            if (Count <= 1)
             {
                 return;
             }
 
-            if ((ssss + ccc) > inB.Length - 1)
+            if ((Start + Count) > inB.Length - 1)
                 return;
 
-            byte[] mat = new byte[ccc];
+            byte[] mat = new byte[Count];
 
-            System.Buffer.BlockCopy(inB, ssss, mat, 0, ccc);
+            System.Buffer.BlockCopy(inB, Start, mat, 0, Count);
             rotateArrayRightAsBits(ref mat);
-            System.Buffer.BlockCopy(mat, 0, inB, ssss, ccc);
+            System.Buffer.BlockCopy(mat, 0, inB, Start, Count);
         }
 
         void reverseBytes(ref byte[] inB, int Count, int Start)

@@ -403,8 +403,7 @@ Please visit hextool.example for more information.";
             {
                 byte[] mybuffer = new byte[data.Length - currentRandomSize];
                 Buffer.BlockCopy(data, currentRandomSize, mybuffer, 0, data.Length - currentRandomSize);
-                data = new byte[mybuffer.Length];
-                Array.Copy(mybuffer, data, data.Length);
+                data = mybuffer;
 
             }
             catch (Exception)
