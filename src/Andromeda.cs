@@ -55,40 +55,40 @@ namespace DALREZA
             return false;
         }
 
-        bool getMatrixOffsets(ref int[] inB2, int keyPosition,int inBLength)
+        bool getMatrixOffsets(ref int[] matrixOffsets, int keyPosition,int inBLength)
         {
             if ((keyPosition + 3) > this.Key.Length)
                 return false;
 
             int start = this.Key[keyPosition] + this.Key[keyPosition + 1] + this.Key[keyPosition + 2];
-            inB2 = new int[this.Key.Length];
+            matrixOffsets = new int[this.Key.Length];
 
             int p = 0;
             for (int x = start; x < this.Key.Length; x++)
             {
                 if ((this.Key[x] <= inBLength) && !isValueinBuffer(this.Key[x],
-                    ref inB2))
+                    ref matrixOffsets))
                 {
-                    inB2[p++] = this.Key[x];
+                    matrixOffsets[p++] = this.Key[x];
                 }
             }
-            Array.Resize<int>(ref inB2, p);
+            Array.Resize<int>(ref matrixOffsets, p);
             return true;
         }
 
         void Decrypt58(ref byte[] inB, int keyPosition)
         {
             byte[] matrix = new byte[1];
-            int[] inB2 = new int[this.Key.Length];
+            int[] matrixOffsets = new int[this.Key.Length];
 
-            if (getMatrixOffsets(ref inB2, keyPosition, inB.Length))
+            if (getMatrixOffsets(ref matrixOffsets, keyPosition, inB.Length))
             {
-                selectMatrixNonContig(ref matrix, ref inB, ref inB2, keyPosition);
+                selectMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, keyPosition);
                 for (int i = matrix.Length - 1; i >= 0; i--)
                 {
                     Decrypt43(ref matrix, i);
                 }
-                returnMatrixNonContig(ref matrix, ref inB, ref inB2, keyPosition);
+                returnMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, keyPosition);
             }
         }//end decrypt58
 
@@ -96,14 +96,14 @@ namespace DALREZA
         void Encrypt58(ref byte[] inB, int keyPosition)
         {
             byte[] matrix = new byte[1];
-            int[] inB2 = new int[this.Key.Length];
+            int[] matrixOffsets = new int[this.Key.Length];
 
-            if (getMatrixOffsets(ref inB2, keyPosition, inB.Length))
+            if (getMatrixOffsets(ref matrixOffsets, keyPosition, inB.Length))
             {
-                selectMatrixNonContig(ref matrix, ref inB, ref inB2, keyPosition);
+                selectMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, keyPosition);
                 for (int i = 0; i < matrix.Length; i++)
                     Encrypt43(ref matrix, i);
-                returnMatrixNonContig(ref matrix, ref inB, ref inB2, keyPosition);
+                returnMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, keyPosition);
             }
         }// end encrypt58
 
@@ -111,16 +111,16 @@ namespace DALREZA
         void Decrypt57(ref byte[] inB, int keyPosition)
         {
             byte[] matrix = new byte[1];
-            int[] inB2 = new int[this.Key.Length];
+            int[] matrixOffsets = new int[this.Key.Length];
 
-            if (getMatrixOffsets(ref inB2, keyPosition, inB.Length))
+            if (getMatrixOffsets(ref matrixOffsets, keyPosition, inB.Length))
             {
-               selectMatrixNonContig(ref matrix, ref inB, ref inB2, keyPosition);
+               selectMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, keyPosition);
                for (int i = matrix.Length - 1; i >= 0; i--)
                {
                    Decrypt20(ref matrix, i);
                }
-               returnMatrixNonContig(ref matrix, ref inB, ref inB2, keyPosition);
+               returnMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, keyPosition);
             }
         }//end decrypt57
 
@@ -128,17 +128,17 @@ namespace DALREZA
         void Encrypt57(ref byte[] inB, int keyPosition)
         {
             byte[] matrix = new byte[1];
-            int[] inB2 = new int[this.Key.Length];
+            int[] matrixOffsets = new int[this.Key.Length];
 
             // select the "matrix"
-            if (getMatrixOffsets(ref inB2, keyPosition, inB.Length))
+            if (getMatrixOffsets(ref matrixOffsets, keyPosition, inB.Length))
             {
-                selectMatrixNonContig(ref matrix, ref inB, ref inB2, keyPosition);
+                selectMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, keyPosition);
                 for (int i = 0; i < matrix.Length; i++)
                 {
                     Encrypt20(ref matrix, i);
                 }
-                returnMatrixNonContig(ref matrix, ref inB, ref inB2, keyPosition);
+                returnMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, keyPosition);
             }
         } // end encrypt57
 
@@ -151,22 +151,22 @@ namespace DALREZA
 
         }
 
-        void Encrypt62(ref byte[] inB, int Key)
+        void Encrypt62(ref byte[] inB, int k)
         {
             doMixRolRorOnArray(ref inB);
 
         }
-        void Decrypt62(ref byte[] inB, int Key)
+        void Decrypt62(ref byte[] inB, int k)
         {
             doMixRorRolOnArray(ref inB);
         }
 
-        void Decrypt61(ref byte[] inB, int Key)
+        void Decrypt61(ref byte[] inB, int k)
         {
             doROROnArray(ref inB);
         }
 
-        void Encrypt61(ref byte[] inB, int Key)
+        void Encrypt61(ref byte[] inB, int k)
         {
             doROLOnArray(ref inB);
         }
@@ -179,12 +179,12 @@ namespace DALREZA
 
             byte[]
                 matrix = new byte[1];
-            int[] inB2 = new int[this.Key.Length];
-            if (getMatrixOffsets(ref inB2, pos, inB.Length))
+            int[] matrixOffsets = new int[this.Key.Length];
+            if (getMatrixOffsets(ref matrixOffsets, pos, inB.Length))
             {
-                selectMatrixNonContig(ref matrix, ref inB, ref inB2, pos);
+                selectMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, pos);
                 rotateArrayLeftAsBits(ref matrix);
-                returnMatrixNonContig(ref matrix, ref inB, ref inB2, pos);
+                returnMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, pos);
             }
             
         }
@@ -198,35 +198,35 @@ namespace DALREZA
             byte[]
                 matrix = new byte[1];
 
-            int[] inB2 = new int[this.Key.Length];
+            int[] matrixOffsets = new int[this.Key.Length];
 
-            if (getMatrixOffsets(ref inB2, pos, inB.Length))
+            if (getMatrixOffsets(ref matrixOffsets, pos, inB.Length))
             {
-                selectMatrixNonContig(ref matrix, ref inB, ref inB2, pos);
+                selectMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, pos);
                 rotateArrayRightAsBits(ref matrix);
-                returnMatrixNonContig(ref matrix, ref inB, ref inB2, pos);
+                returnMatrixNonContig(ref matrix, ref inB, ref matrixOffsets, pos);
             }
         }
 
-        bool returnMatrixNonContig(ref byte[] matrix, ref byte[] inB, ref int[] inB2, int offset)
+        bool returnMatrixNonContig(ref byte[] matrix, ref byte[] inB, ref int[] matrixOffsets, int offset)
         {
             int matrixPosition = 0;
-            for (int i = 0; i < inB2.Length; i++)
+            for (int i = 0; i < matrixOffsets.Length; i++)
             {
-                if (inB2[i] + offset <= inB.Length - 1)
-                    inB[inB2[i] + offset] = matrix[matrixPosition++];
+                if (matrixOffsets[i] + offset <= inB.Length - 1)
+                    inB[matrixOffsets[i] + offset] = matrix[matrixPosition++];
             }
             return true;
         }
 
-        bool selectMatrixNonContig(ref byte[] matrix, ref byte[] inB, ref int[] inB2, int offset)
+        bool selectMatrixNonContig(ref byte[] matrix, ref byte[] inB, ref int[] matrixOffsets, int offset)
         {
-            matrix = new byte[inB2.Length];
+            matrix = new byte[matrixOffsets.Length];
             int matrixPosition = 0;
-            for (int i = 0; i < inB2.Length; i++)
+            for (int i = 0; i < matrixOffsets.Length; i++)
             {
-                if (inB2[i] + offset <= inB.Length - 1)
-                    matrix[matrixPosition++] = inB[inB2[i] + offset];
+                if (matrixOffsets[i] + offset <= inB.Length - 1)
+                    matrix[matrixPosition++] = inB[matrixOffsets[i] + offset];
             }
             if (matrix.Length < 1)
                 return false;
@@ -244,7 +244,7 @@ namespace DALREZA
 
             int x = this.Key[keyPosition + 1];
             int offset = this.Key[keyPosition];
-            int inBLength = this.Key[keyPosition + 2];
+            int matrixLength = this.Key[keyPosition + 2];
 
             int offsetBase = keyPosition;
 
@@ -261,7 +261,7 @@ namespace DALREZA
             if (x < 16)
                 return false;
 
-            if (inBLength < 32)
+            if (matrixLength < 32)
                 return false;
 
             while (x > 96)
@@ -269,17 +269,17 @@ namespace DALREZA
                 x /= 4;
             }
 
-            if (x >= inBLength)
+            if (x >= matrixLength)
                 return false;
 
-            matrix = new byte[inBLength];
+            matrix = new byte[matrixLength];
 
             int passThroughY = 0;
             int matrixPosition = 0;
-            for (int i = 0; i < inBLength; )
+            for (int i = 0; i < matrixLength; )
             {
                 if ((offsetBase + offset + i) >= (inB.Length - 1) ||
-                    ((offset + i) >= (inBLength)))
+                    ((offset + i) >= (matrixLength)))
                     break;
                 matrix[matrixPosition] = inB[offsetBase + offset + i];
                 if (passThroughY == x)
@@ -306,7 +306,7 @@ namespace DALREZA
                 return;
             int x = this.Key[keyPosition + 1];
             int offset = this.Key[keyPosition];
-            int inBLength = this.Key[keyPosition + 2];
+            int matrixLength = this.Key[keyPosition + 2];
 
             int offsetBase = keyPosition;
             int i, passThroughY;
@@ -322,11 +322,11 @@ namespace DALREZA
             }
             int y = 0;
 
-            for (i = passThroughY = y = 0; i < inBLength; )
+            for (i = passThroughY = y = 0; i < matrixLength; )
             {
                 if ((offsetBase + offset + i) >= (inB.Length - 1))
                     break;
-                if (offset + i >= inBLength)
+                if (offset + i >= matrixLength)
                     return;
                 inB[offsetBase + offset + i] = matrix[y];
                 if (passThroughY == x)
@@ -871,14 +871,14 @@ namespace DALREZA
         void Decrypt24(ref byte[]
             inB, int k)
         {
-            int getVal = 0;
+            int loopLimit = 0;
 
             if (Key[k] > inB.Length)
-                getVal = inB.Length;
+                loopLimit = inB.Length;
             else
-                getVal = Key[k];
+                loopLimit = Key[k];
 
-            for (int i = getVal - 1; i >= 0; i--)
+            for (int i = loopLimit - 1; i >= 0; i--)
             {
                 if (Key[i] > k)
                 {
@@ -896,13 +896,13 @@ namespace DALREZA
         void Encrypt24(ref byte[]
             inB, int k)
         {
-            int getVal = 0;
+            int loopLimit = 0;
             int i = 0;
             if (Key[k] > inB.Length)
-                getVal = inB.Length;
+                loopLimit = inB.Length;
             else
-                getVal = Key[k];
-            for (i = 0; i < getVal; i++)
+                loopLimit = Key[k];
+            for (i = 0; i < loopLimit; i++)
             {
                 if (Key[i] > k)
                 {
@@ -942,7 +942,7 @@ namespace DALREZA
         {
             // ---------------------------
             // Experimental function to combine encryption methods
-            int inD = this.Key[k];
+            int delegateIndex = this.Key[k];
 
             byte[]
                   bArray =
@@ -950,12 +950,12 @@ namespace DALREZA
 
             Decrypt1(ref bArray, k);
 
-            if ((inD >= 130) && (inD < 135))
+            if ((delegateIndex >= 130) && (delegateIndex < 135))
             {// skip function Decrypt23
                 returnBits(ref bArray, ref inB, (byte)k);
                 return;
             }
-            decrypt[inD](ref bArray, k);
+            decrypt[delegateIndex](ref bArray, k);
             returnBits(ref bArray, ref inB, (byte)k);
 
         }
@@ -963,19 +963,19 @@ namespace DALREZA
         void Encrypt23(ref byte[]
             inB, int k)
         {
-            int inD = this.Key[k];
+            int delegateIndex = this.Key[k];
 
             byte[]
                 bArray =
                     (getBits(ref inB, (byte)k));
 
-            if ((inD >= 130) && (inD < 135))
+            if ((delegateIndex >= 130) && (delegateIndex < 135))
             {// skip function Encrypr23
                 Encrypt1(ref bArray, k);
                 returnBits(ref bArray, ref inB, (byte)k);
                 return;
             }
-            encrypt[inD](ref bArray, k);
+            encrypt[delegateIndex](ref bArray, k);
             Encrypt1(ref bArray, k);
             returnBits(ref bArray, ref inB, (byte)k);
 
@@ -985,13 +985,13 @@ namespace DALREZA
             inB, int k)
         {
             byte[] mat;
-            int getVal = 0;
+            int loopLimit = 0;
 
             if (Key[k] > inB.Length)
-                getVal = inB.Length;
+                loopLimit = inB.Length;
             else
-                getVal = Key[k]; for (int i = 0;
-                    i < getVal; i++)
+                loopLimit = Key[k]; for (int i = 0;
+                    i < loopLimit; i++)
             {
                 if (Key[i] > k)
                 {
@@ -1011,12 +1011,12 @@ namespace DALREZA
         {
 
             byte[] mat;
-            int getVal = 0;
+            int loopLimit = 0;
 
             if (Key[k] > inB.Length)
-                getVal = inB.Length;
+                loopLimit = inB.Length;
             else
-                getVal = Key[k]; for (int i = getVal - 1;
+                loopLimit = Key[k]; for (int i = loopLimit - 1;
                     i >= 0; i--)
             {
                 if (Key[i] > k)
@@ -1232,19 +1232,19 @@ namespace DALREZA
 
             for (int x = 0; x < inB.Length; x++)
             {
-                byte lowOrder, inLowOrder,
+                byte highNibble, lowNibble,
                     ror;
 
-                inLowOrder = (byte)(inB[x] & 0x0F); lowOrder =
+                lowNibble = (byte)(inB[x] & 0x0F); highNibble =
                 (byte)(inB[x] & 0xF0);
-                ror = 0; if ((lowOrder & 0x10) != 0)
+                ror = 0; if ((highNibble & 0x10) != 0)
                 ror = 1; ;
                 ror <<= 7;// position in high order bit
-                lowOrder = (byte)(((lowOrder >> 1) | ror) & 0xF0);
-                ror = 0; if ((inLowOrder & 0x08) != 0)
+                highNibble = (byte)(((highNibble >> 1) | ror) & 0xF0);
+                ror = 0; if ((lowNibble & 0x08) != 0)
                 ror = 1;
-                inLowOrder = (byte)(((inLowOrder << 1) | ror) & 0x0F);
-                inB[x] = (byte)(lowOrder | inLowOrder);
+                lowNibble = (byte)(((lowNibble << 1) | ror) & 0x0F);
+                inB[x] = (byte)(highNibble | lowNibble);
             }
         }
 
@@ -1253,18 +1253,18 @@ namespace DALREZA
         {
             for (int x = 0; x < inB.Length; x++)
             {
-                byte lowOrder, inHighOrder,
+                byte highNibble, lowNibble,
                     ror;
                 ror = 0;
-                inHighOrder = (byte)(inB[x] & 0x0F); lowOrder =
+                lowNibble = (byte)(inB[x] & 0x0F); highNibble =
                     (byte)(inB[x] & 0xF0); ror = 0;
-                if ((lowOrder & 0x80) != 0)
+                if ((highNibble & 0x80) != 0)
                     ror = 1; ror <<= 4;
-                lowOrder = (byte)(((lowOrder << 1) | ror) & 0xF0);
-                ror = 0; if ((inHighOrder & 0x01) != 0)
+                highNibble = (byte)(((highNibble << 1) | ror) & 0xF0);
+                ror = 0; if ((lowNibble & 0x01) != 0)
                     ror = 1; ror <<= 3;
-                inHighOrder = (byte)(((inHighOrder >> 1) | ror) & 0x0F);
-                inB[x] = (byte)(lowOrder | inHighOrder);
+                lowNibble = (byte)(((lowNibble >> 1) | ror) & 0x0F);
+                inB[x] = (byte)(highNibble | lowNibble);
             }
         }
 
@@ -1272,18 +1272,18 @@ namespace DALREZA
         {
             for (int x = 0; x < inB.Length; x++)
             {
-                byte lowOrder, inHighOrder,
+                byte highNibble, lowNibble,
                     ror;
                 ror = 0;
-                inHighOrder = (byte)(inB[x] & 0x0F); lowOrder =
+                lowNibble = (byte)(inB[x] & 0x0F); highNibble =
                     (byte)(inB[x] & 0xF0); ror = 0;
-                if ((lowOrder & 0x10) != 0)
+                if ((highNibble & 0x10) != 0)
                     ror = 1; ror <<= 7;
-                lowOrder = (byte)(((lowOrder >> 1) | ror) & 0xF0);
-                ror = 0; if ((inHighOrder & 0x01) != 0)
+                highNibble = (byte)(((highNibble >> 1) | ror) & 0xF0);
+                ror = 0; if ((lowNibble & 0x01) != 0)
                     ror = 1; ror <<= 3;
-                inHighOrder = (byte)(((inHighOrder >> 1) | ror) & 0x0F);
-                inB[x] = (byte)(lowOrder | inHighOrder);
+                lowNibble = (byte)(((lowNibble >> 1) | ror) & 0x0F);
+                inB[x] = (byte)(highNibble | lowNibble);
             }
         }
 
@@ -1291,18 +1291,18 @@ namespace DALREZA
         {
             for (int x = 0; x < inB.Length; x++)
             {
-                byte lowOrder, inHighOrder, inLowOrder,
+                byte highNibble, lowNibble,
                     ror;
-                inLowOrder = (byte)(inB[x] & 0x0F); lowOrder =
+                lowNibble = (byte)(inB[x] & 0x0F); highNibble =
                     (byte)(inB[x] & 0xF0); ror = 0;
-                if ((inLowOrder & 0x08) != 0)
-                    ror = 1; inHighOrder = inLowOrder;
-                inHighOrder = (byte)(((inHighOrder << 1) | ror) & 0x0F);
+                if ((lowNibble & 0x08) != 0)
+                    ror = 1;
+                lowNibble = (byte)(((lowNibble << 1) | ror) & 0x0F);
                 ror = 0;
-                if ((lowOrder & 0x80) != 0)
+                if ((highNibble & 0x80) != 0)
                     ror = 1; ror <<= 4;
-                lowOrder = (byte)(((lowOrder << 1) | ror) & 0xF0); inB[x] =
-                    (byte)(lowOrder | inHighOrder);
+                highNibble = (byte)(((highNibble << 1) | ror) & 0xF0); inB[x] =
+                    (byte)(highNibble | lowNibble);
             }
         }
         void reverseBitsDecrypt(ref byte[] inB, int Count, int Start)
