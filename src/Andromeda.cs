@@ -587,7 +587,7 @@ namespace DALREZA
 
             // Reverse the array
             reverseBytes(ref bitArray, bitArray.Length, k);
-            // rotate the array to bring the most significant bit to the get of the array
+            // rotate the array to bring the most significant bit to the front of the array
             rotateArrayLeft(ref bitArray);
 
             AdjacentSwapEncrypt(ref bitArray);
@@ -603,7 +603,7 @@ namespace DALREZA
             // undo the swap
             AdjacentSwapDecrypt(ref bitArray);
 
-            // rotate the array to bring the least significant bit to the get of the array
+            // rotate the array to bring the least significant bit to the front of the array
             rotateArrayRight(ref bitArray);
 
             // unreverse the bits
@@ -811,7 +811,7 @@ namespace DALREZA
                 }
                 return;
             }
-            else // DRYPTYPTING
+            else // DECRYPTING
             {
                 for (int z = 0; z < inBlocks.Length; z++)
                 {
@@ -1158,7 +1158,7 @@ namespace DALREZA
         byte ROR(byte val, int count)
         {
 
-            // first move the higher order bit off the get of the
+            // first move the higher order bit off the front of the
             // byte to the end of the byte
 
             for (int i = 0; i < count; i++)
